@@ -122,12 +122,12 @@ namespace cronPDFConverter
                                             if (Properties.Settings.Default.use_word_instead_of_openoffice == false)
                                             {
                                                 // USE OPENOFFICE TO CONVERT
-                                                bConvertToPDF = PDFConverter.ConvertToPDF.ConvertToPdf(strInputFileName, strDestinationFileName, ref strErrorMessage);
+                                                bConvertToPDF = PDFConverter.ConvertToPDF.ConvertToPdf(strInputFileName, strDestinationFileName, out strErrorMessage);
                                             }
                                             else
                                             {
                                                 // USE WORD TO CONVERT
-                                                bConvertToPDF = PDFConverter.ConvertToPDF.ConvertToPdfUsingWord(strInputFileName, strDestinationFileName, ref strErrorMessage);
+                                                bConvertToPDF = PDFConverter.ConvertToPDF.ConvertToPdfUsingWord(strInputFileName, strDestinationFileName, out strErrorMessage);
                                             }
 
                                             if (bConvertToPDF == true)

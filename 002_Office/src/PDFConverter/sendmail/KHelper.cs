@@ -433,7 +433,7 @@ namespace KHelperFunctions
         /// <summary>
         /// Behaves like a standard error tracing, but uses an exception object to capture error data
         /// </summary>
-        public static void fnCaptureExceptionToLogs(string strAppName, string strLogName, string strFunctionName, Exception ex, string strDataToCapture)
+        public static void fnCaptureExceptionToLogs(string strAppName, string strLogName, string strFunctionName, Exception ex, string strDataToCapture = "")
         {
             string exceptionHeader = "";
 
