@@ -20,6 +20,7 @@ namespace cronPDFConverter.Tests
             Output = Path.Combine(strFolder, "out");
             InProcess = Path.Combine(Output, "inprocess");
             Log = Path.GetFullPath(ConfigReader.ConfigReader.fnReadWebConfigData("logfilepath"));
+            File.Delete(Log);
             Settings.Default.InputFilePath = Input;
             Settings.Default.OutputFilePath = Output;
             Settings.Default.use_word_instead_of_openoffice = true;
