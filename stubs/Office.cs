@@ -28,6 +28,7 @@ namespace Microsoft.Office.Interop.Word
         public MsoAutomationSecurity AutomationSecurity { get; set; }
         public WdAlertLevel DisplayAlerts { get; set; }
         public Documents Documents { get; } = new Documents();
+        public void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument) { }
     }
 
     public class ApplicationClass : Application { }

@@ -24,6 +24,9 @@ namespace cronPDFConverter.Tests
             Assert.Equal("Destination path is empty", strError);
             Assert.False(ConvertToPDF.ConvertToPdfUsingWord(strDocx + ".pdf", strDocx + ".copy.pdf", out strError));
             Assert.Equal("Already a pdf file", strError);
+            File.Copy(strDocx + ".pdf", Path.Combine(strFolder, "SCAN.PDF"));
+            Assert.False(ConvertToPDF.ConvertToPdfUsingWord(Path.Combine(strFolder, "SCAN.PDF"), strDocx + ".copy.pdf", out strError));
+            Assert.Equal("Already a pdf file", strError);
             Assert.False(ConvertToPDF.ConvertToPdfUsingWord(Documents.CopyTo("report.txt", strFolder), strDocx + ".pdf", out strError));
             Assert.Equal("Unknown file extension", strError);
         }
@@ -42,7 +45,7 @@ namespace cronPDFConverter.Tests
         }
 
         [Theory]
-        [InlineData("writer_pdf_Export", ".doc", ".docx", ".dotx", ".dot", ".txt", ".rtf", ".html", ".htm", ".xml", ".odt", ".wps", ".wpd")]
+        [InlineData("writer_pdf_Export", ".doc", ".docx", ".DOCX", ".dotx", ".dot", ".txt", ".rtf", ".html", ".htm", ".xml", ".odt", ".wps", ".wpd")]
         [InlineData("calc_pdf_Export", ".xls", ".xlsb", ".xlsx", ".xltx", ".xlt", ".ods")]
         [InlineData("impress_pdf_Export", ".ppt", ".pptx", ".odp")]
         [InlineData("draw_pdf_Export", ".png", ".jpg", ".jpeg")]

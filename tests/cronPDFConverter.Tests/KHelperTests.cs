@@ -28,6 +28,12 @@ namespace cronPDFConverter.Tests
 
             Documents.RunWithAppSettings("false", strLog, () => KHelper.fnCaptureInfoToLogs("hidden line"));
             Assert.Equal(strText, Documents.Read(strLog));
+
+            // no line leaves the log file open (the tests' own log, as the domain's unload would close it)
+            KHelper.fnCaptureInfoToLogs("closed line");
+            KHelper.fnCaptureInfoToLogs("closed line");
+            Assert.DoesNotContain(Path.GetFullPath(ConfigReader.ConfigReader.fnReadWebConfigData("logfilepath")),
+                Documents.Run("ls", "-l /proc/" + System.Diagnostics.Process.GetCurrentProcess().Id + "/fd"));
         }
 
         [Fact]

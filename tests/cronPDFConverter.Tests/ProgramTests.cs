@@ -67,6 +67,25 @@ namespace cronPDFConverter.Tests
         }
 
         [Fact]
+        public void FileThatCannotBeMoved_StaysInInputAndScanningGoesOn()
+        {
+            Assert.True(Documents.WaitFor(() => Directory.Exists(program.InProcess)));
+            File.WriteAllText(Path.Combine(program.InProcess, "same.docx"), "earlier");
+            File.WriteAllText(Path.Combine(program.Input, "same.docx"), "later");
+            try
+            {
+                Thread.Sleep(2000); // two scans that meet it
+                program.Drop("archive.pdf");
+                Assert.Equal("later", File.ReadAllText(Path.Combine(program.Input, "same.docx")));
+            }
+            finally
+            {
+                File.Delete(Path.Combine(program.Input, "same.docx"));
+                File.Delete(Path.Combine(program.InProcess, "same.docx"));
+            }
+        }
+
+        [Fact]
         public void HiddenAndTildeFilesStayInInput()
         {
             File.WriteAllText(Path.Combine(program.Input, ".hidden.docx"), "hidden");

@@ -53,14 +53,22 @@ namespace cronPDFConverter
                     string strInputFileName = file;
 
                     //check if hidden file or not
-                    bool bHiddenFile = (File.GetAttributes(strInputFileName) & FileAttributes.Hidden) == FileAttributes.Hidden;
+                    bool bHiddenFile = File.Exists(strInputFileName) && (File.GetAttributes(strInputFileName) & FileAttributes.Hidden) == FileAttributes.Hidden;
 
                     #region "putting all files from input folder to inprocess folder."
 
                     if (!Path.GetFileName(strInputFileName).StartsWith("~") && !bHiddenFile)
                     {
                         // move file to inprocess folder for further process.
-                        File.Move(strInputFileName, Path.Combine(strInProcessFolder, Path.GetFileName(strInputFileName)));
+                        try
+                        {
+                            File.Move(strInputFileName, Path.Combine(strInProcessFolder, Path.GetFileName(strInputFileName)));
+                        }
+                        catch (Exception ex)
+                        {
+                            KHelperFunctions.KHelper.fnCaptureInfoToLogs(ex.Message);
+                            continue;
+                        }
 
                         #endregion
 

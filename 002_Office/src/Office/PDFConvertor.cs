@@ -33,7 +33,7 @@ namespace PDFConverter
                     {
                         if (!string.IsNullOrEmpty(destFile))
                         {
-                            string ext = Path.GetExtension(sourcefile);
+                            string ext = Path.GetExtension(sourcefile).ToLowerInvariant();
                             string fileName = Path.GetFileName(sourcefile);
                             string strDestFile = destFile;
 
@@ -136,6 +136,8 @@ namespace PDFConverter
                                                 SaveChanges: ref saveChanges,
                                                 OriginalFormat: ref originalFormat,
                                                 RouteDocument: ref routeDocument);
+                                            if (!isAlreadyRunning)
+                                                wordApplication.Quit(ref saveChanges, ref originalFormat, ref routeDocument);
                                         }
                                         catch (System.Exception e)
                                         {
@@ -148,6 +150,7 @@ namespace PDFConverter
                                 case ".pptx":
                                 case ".ppt":
                                     {
+                                        bool isPowerPointAlreadyRunning = System.Diagnostics.Process.GetProcessesByName("powerpnt").Any();
                                         KHelper.fnCaptureInfoToLogs("Starting Power Point application...");
                                         Microsoft.Office.Interop.PowerPoint.Application pptApplication;
                                         pptApplication = new Microsoft.Office.Interop.PowerPoint.ApplicationClass();
@@ -189,7 +192,8 @@ namespace PDFConverter
 
                                         KHelper.fnCaptureInfoToLogs("Done. Quitting Power Point...");
 
-                                        pptApplication.Quit();
+                                        if (!isPowerPointAlreadyRunning)
+                                            pptApplication.Quit();
                                         break;
 
                                     }
@@ -210,8 +214,6 @@ namespace PDFConverter
                                             KHelper.fnCaptureInfoToLogs("Excel already running getting instance of Excel...");
                                             try
                                             {
-                                                Type type = System.Type.GetTypeFromProgID("Excel.Application");
-                                                Object obj = System.Activator.CreateInstance(type);
                                                 excelApplication = System.Runtime.InteropServices.Marshal.GetActiveObject("Excel.Application")
                                                     as Microsoft.Office.Interop.Excel.Application;
                                             }
@@ -254,7 +256,8 @@ namespace PDFConverter
 
                                         KHelper.fnCaptureInfoToLogs("Done. Quitting Excel...");
 
-                                        excelApplication.Quit();
+                                        if (!isExcelAlreadyRunning)
+                                            excelApplication.Quit();
                                         excelApplication = null;
                                         break;
                                     }
@@ -350,7 +353,7 @@ namespace PDFConverter
                         unoidl.com.sun.star.frame.XComponentLoader componentLoader = (unoidl.com.sun.star.frame.XComponentLoader)(object)((unoidl.com.sun.star.lang.XMultiServiceFactory)(object)multiServiceFactory).createInstance("com.sun.star.frame.Desktop");
                         unoidl.com.sun.star.lang.XComponent xComponent = (unoidl.com.sun.star.lang.XComponent)null;
                         int count = 0;
-                        while (xComponent == null)
+                        while (xComponent == null && count < 200)
                         {
                             xComponent = ConvertToPDF.InitDocument(componentLoader, PathConverter(strInputFilePath), "_blank");
                             if(xComponent != null)
@@ -452,7 +455,7 @@ namespace PDFConverter
 
         public static string ConvertExtensionToFilterType(string sExtension)
         {
-            switch (sExtension)
+            switch ((sExtension ?? "").ToLowerInvariant())
             {
                 case ".doc":
                 case ".docx":

@@ -56,6 +56,7 @@ namespace KHelperFunctions
                     kLogger.NoOfBackups = 100;
 
                     kLogger.fnLog(strMessage, nSeverity, false);
+                    kLogger.fnClose();
                 }
             }
             catch (Exception ex)
@@ -245,6 +246,20 @@ namespace KHelperFunctions
             }
 
         }//End of fnLog
+
+        //This function will close the File Stream, so that the log file is not held open
+        public void fnClose()
+        {
+            lock (m_toLock)
+            {
+                if (m_oFileStream != null)
+                {
+                    m_oFileStream.Close();
+                    m_oFileStream = null;
+                    m_oStreamWriter = null;
+                }
+            }
+        }
 
         //This function will get the backup file
         // backup files name will be Backup1, Backup2...
