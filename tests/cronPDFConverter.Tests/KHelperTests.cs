@@ -31,7 +31,6 @@ namespace cronPDFConverter.Tests
 
             // no line leaves the log file open (the tests' own log, as the domain's unload would close it)
             KHelper.fnCaptureInfoToLogs("closed line");
-            KHelper.fnCaptureInfoToLogs("closed line");
             Assert.DoesNotContain(Path.GetFullPath(ConfigReader.ConfigReader.fnReadWebConfigData("logfilepath")),
                 Documents.Run("ls", "-l /proc/" + System.Diagnostics.Process.GetCurrentProcess().Id + "/fd"));
         }
