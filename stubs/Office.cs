@@ -1,5 +1,5 @@
 // Stand-in for Microsoft Office (Word, Excel, PowerPoint) and its interop assemblies, which no registry serves
-// and which can't run here: only the types and members that PDFConvertor.cs calls. Opening binds a document
+// and which can't run here: only the types and members that ConvertToPDF.cs calls. Opening binds a document
 // to its file; exporting hands it to Debian's LibreOffice (LibreOffice.cs) for a real PDF.
 using StandIn;
 

@@ -1,5 +1,5 @@
 // Replacement for OpenOffice's CLI-UNO bridge (uno.*, unoidl.com.sun.star.*), which no registry serves and
-// which has no build for this machine: only the members that PDFConvertor.cs calls. A loaded component is
+// which has no build for this machine: only the members that ConvertToPDF.cs calls. A loaded component is
 // bound to its file; storeToURL hands it to Debian's LibreOffice (LibreOffice.cs) with the FilterName given.
 using System;
 using System.IO;
@@ -55,7 +55,7 @@ namespace uno.util
     }
 
     /// <summary>
-    /// A loaded document; its URL is turned back into a path as the inverse of PDFConvertor's PathConverter.
+    /// A loaded document; its URL is turned back into a path as the inverse of ConvertToPDF's PathConverter.
     /// </summary>
     class Component : OpenDocument, XComponent, XStorable
     {
@@ -125,7 +125,7 @@ namespace unoidl.com.sun.star.beans
     }
 }
 
-// imported by PDFConvertor.cs, nothing of theirs is called
+// imported by ConvertToPDF.cs, nothing of theirs is called
 namespace unoidl.com.sun.star.sheet { }
 namespace unoidl.com.sun.star.text { }
 namespace unoidl.com.sun.star.drawing { }
