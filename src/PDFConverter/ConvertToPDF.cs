@@ -349,9 +349,9 @@ namespace PDFConverter
                         KHelper.fnCaptureInfoToLogs("soffice.exe started");
                         KHelper.fnCaptureInfoToLogs("Starting init document");
                         unoidl.com.sun.star.uno.XComponentContext xComponentContext = uno.util.Bootstrap.bootstrap();
-                         unoidl.com.sun.star.lang.XMultiServiceFactory multiServiceFactory = (unoidl.com.sun.star.lang.XMultiServiceFactory)(object)xComponentContext.getServiceManager();
-                        unoidl.com.sun.star.frame.XComponentLoader componentLoader = (unoidl.com.sun.star.frame.XComponentLoader)(object)((unoidl.com.sun.star.lang.XMultiServiceFactory)(object)multiServiceFactory).createInstance("com.sun.star.frame.Desktop");
-                        unoidl.com.sun.star.lang.XComponent xComponent = (unoidl.com.sun.star.lang.XComponent)null;
+                        unoidl.com.sun.star.lang.XMultiServiceFactory multiServiceFactory = (unoidl.com.sun.star.lang.XMultiServiceFactory)xComponentContext.getServiceManager();
+                        unoidl.com.sun.star.frame.XComponentLoader componentLoader = (unoidl.com.sun.star.frame.XComponentLoader)multiServiceFactory.createInstance("com.sun.star.frame.Desktop");
+                        unoidl.com.sun.star.lang.XComponent xComponent = null;
                         int count = 0;
                         while (xComponent == null && count < 200)
                         {
@@ -367,7 +367,7 @@ namespace PDFConverter
                         KHelper.fnCaptureInfoToLogs("Starting to save the document");
                         bRet = ConvertToPDF.SaveDocument(xComponent, strInputFilePath,PathConverter(strOutputFilePath));
                         KHelper.fnCaptureInfoToLogs("SaveDocument completed with result: " + bRet );
-                        if ((object)xComponent != null)
+                        if (xComponent != null)
                             xComponent.dispose();
                     }
                 }
@@ -399,16 +399,13 @@ namespace PDFConverter
         private static XComponent InitDocument(XComponentLoader aLoader, string sFile, string sTarget)
         {
             PropertyValue[] propertyValueArray = new PropertyValue[1];
-            XComponent xComponent;
             
             PropertyValue hidden = new PropertyValue();
             hidden.Name = "Hidden";
             hidden.Value = new uno.Any(true);
             propertyValueArray[0] = hidden;
 
-            xComponent = aLoader.loadComponentFromURL(sFile, sTarget, 0 , propertyValueArray);
-
-            return xComponent;
+            return aLoader.loadComponentFromURL(sFile, sTarget, 0 , propertyValueArray);
         }
 
         private static bool SaveDocument(XComponent xComponent, string sSourceFile, string sDestinationFile)
@@ -436,7 +433,7 @@ namespace PDFConverter
                 pdfFilter.Value = new uno.Any(ConvertExtensionToFilterType(Path.GetExtension(sSourceFile)));
                 propertyValueArray[propertyValueArrayLength - 3] = pdfFilter;
 
-                ((XStorable)(object)xComponent).storeToURL(sDestinationFile, propertyValueArray);
+                ((XStorable)xComponent).storeToURL(sDestinationFile, propertyValueArray);
                 bOutput = true;
             }
             catch (System.Exception e)
@@ -450,7 +447,7 @@ namespace PDFConverter
         {
             if (string.IsNullOrEmpty(sFile))
                 throw new NullReferenceException("Null or empty path passed to OpenOffice");
-            return string.Format("file:///{0}", (object)sFile.Replace("\\", "/"));
+            return string.Format("file:///{0}", sFile.Replace("\\", "/"));
         }
 
         public static string ConvertExtensionToFilterType(string sExtension)
@@ -486,7 +483,7 @@ namespace PDFConverter
                 case ".jpeg":
                     return "draw_pdf_Export";
                 default:
-                    return (string)null;
+                    return null;
             }
         }
     }

@@ -179,7 +179,7 @@ namespace KHelperFunctions
                         m_oFileStream = new System.IO.FileStream(m_strLogFilePath, System.IO.FileMode.Append, System.IO.FileAccess.Write, System.IO.FileShare.ReadWrite);
 
                         //Get the Stream Writer Object
-                        m_oStreamWriter = new System.IO.StreamWriter((System.IO.Stream)m_oFileStream);
+                        m_oStreamWriter = new System.IO.StreamWriter(m_oFileStream);
                         m_oStreamWriter.AutoFlush = true;
                     }
 

@@ -237,7 +237,7 @@ namespace cronPDFConverter
 
 
                 // scan the input folder again after 1 second
-                autoResetEvent.WaitOne((1000));
+                autoResetEvent.WaitOne(1000);
 
             }
 
