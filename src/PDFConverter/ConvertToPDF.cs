@@ -21,10 +21,10 @@ namespace PDFConverter
 {
     public class ConvertToPDF
     {
-        public static bool ConvertToPdfUsingWord(string sourcefile, string destFile, out string m_strError)
+        public static bool ConvertToPdfUsingWord(string sourcefile, string destFile, out string strError)
         {
             bool ret = true;
-            m_strError = "";
+            strError = "";
             try
             {
                 if (!string.IsNullOrEmpty(sourcefile))
@@ -37,13 +37,13 @@ namespace PDFConverter
                             string fileName = Path.GetFileName(sourcefile);
                             string strDestFile = destFile;
 
-                            bool isAlreadyRunning = false;
+                            bool isWordAlreadyRunning = false;
                             bool isExcelAlreadyRunning = false;
 
                             System.Diagnostics.Process[] localByName = System.Diagnostics.Process.GetProcessesByName("winword");
                             foreach (System.Diagnostics.Process p in localByName)
                             {
-                                isAlreadyRunning = true;
+                                isWordAlreadyRunning = true;
                                 break;
                             }
 
@@ -65,7 +65,7 @@ namespace PDFConverter
                                             Microsoft.Office.Interop.Word.Application wordApplication = null;
                                             object objMissing = Type.Missing;
 
-                                            if (!isAlreadyRunning)
+                                            if (!isWordAlreadyRunning)
                                             {
                                                 KHelper.fnCaptureInfoToLogs("Starting word application...");
                                                 wordApplication = new Microsoft.Office.Interop.Word.ApplicationClass();
@@ -136,7 +136,7 @@ namespace PDFConverter
                                                 SaveChanges: ref saveChanges,
                                                 OriginalFormat: ref originalFormat,
                                                 RouteDocument: ref routeDocument);
-                                            if (!isAlreadyRunning)
+                                            if (!isWordAlreadyRunning)
                                                 wordApplication.Quit(ref saveChanges, ref originalFormat, ref routeDocument);
                                         }
                                         catch (System.Exception e)
@@ -264,13 +264,13 @@ namespace PDFConverter
                                 case ".pdf":
                                     {
                                         ret = false;
-                                        m_strError = "Already a pdf file";
+                                        strError = "Already a pdf file";
                                         break;
                                     }
                                 default:
                                     {
                                         ret = false;
-                                        m_strError = "Unknown file extension";
+                                        strError = "Unknown file extension";
                                         break;
                                     }
 
@@ -280,25 +280,25 @@ namespace PDFConverter
                         else
                         {
                             ret = false;
-                            m_strError = "Destination path is empty";
+                            strError = "Destination path is empty";
                         }
                     }
                     else
                     {
                         ret = false;
-                        m_strError = "Source file not found";
+                        strError = "Source file not found";
                     }
                 }
                 else
                 {
                     ret = false;
-                    m_strError = "Source path is empty";
+                    strError = "Source path is empty";
                 }
 
             }
             catch (System.Exception e)
             {
-                m_strError = e.Message;
+                strError = e.Message;
                 ret = false;
             }
 
